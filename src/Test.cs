@@ -55,18 +55,21 @@ namespace Authen {
                 {
                     reqStream.Write(fileToSend, 0, fileToSend.Length);
                 }
-                HttpWebResponse response = (HttpWebResponse)wrGETURL.GetResponse();
-                StreamReader sr = new StreamReader(response.GetResponseStream());
-                string results = sr.ReadToEnd();
+                using (HttpWebResponse response = (HttpWebResponse)wrGETURL.GetResponse())
+                using (StreamReader sr = new StreamReader(response.GetResponseStream()))
+                {
+                    string results = sr.ReadToEnd();
+                }
             }
             catch (System.Exception err)
             {
                 Console.WriteLine(err.ToString());
+                return false;
             }
             return true;
         }
         public static bool logout([MarshalAs(UnmanagedType.LPWStr)]string account, [MarshalAs(UnmanagedType.LPWStr)]string MTinform) {
-            CookieAwareWebClient client = new CookieAwareWebClient();
+            using (CookieAwareWebClient client = new CookieAwareWebClient())
             try {
                 string link = "http://auth.example/logout.php";
                 string fields = "account=" + account + "&MTinform=" + MTinform;
@@ -117,7 +120,7 @@ namespace Authen {
             string result;
             try {
                 string link = "http://calendar.example/getdata.php";
-                string fields = "country=" + country + "&datetime=" + GetTime();
+                string fields = "country=" + Uri.EscapeDataString(country) + "&datetime=" + GetTime();
                 using (var wb = new WebClient()) {
                     wb.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
                     result = wb.UploadString(link, fields);
@@ -137,7 +140,7 @@ namespace Authen {
         [return: MarshalAs(UnmanagedType.LPWStr)]
         public static string CreateMD5([MarshalAs(UnmanagedType.LPWStr)]string input) {
             MD5 md5 = System.Security.Cryptography.MD5.Create();
-            byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes(input);
+            byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(input);
             byte[] hash = md5.ComputeHash(inputBytes);
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < hash.Length; i++) {

@@ -34,10 +34,10 @@ namespace Authen {
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", Test.CreateMD5("abc"));
         }
         [Fact]
-        public void SendLineDeliversTheMessageAndSwallowsARefusal() {
+        public void SendLineDeliversTheMessageAndReportsARefusal() {
             Assert.True(Closing(() => Test.SendLine("tok", "hello world")));
             Assert.Contains(StandIns.Delivered, d => d.Key == "tok" && d.Value == "hello world");
-            Assert.True(Closing(() => Test.SendLine("", "x")));
+            Assert.False(Closing(() => Test.SendLine("", "x")));
             Assert.Equal(401, Last("/api/notify").Status);
             Assert.DoesNotContain(StandIns.Delivered, d => d.Value == "x");
         }
