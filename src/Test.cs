@@ -15,8 +15,7 @@ namespace Authen {
         }
         public static double AddDouble(double Value1, double Value2) {
             MessageBox.Show("AddDouble: " + Value1 + " " + Value2);
-            double Result = Value1 + Value2;
-            return Result;
+            return Value1 + Value2;
         }
         public static string AddDoubleString(double Value1, double Value2) {
             MessageBox.Show("AddDoubleString: " + Value1 + " " + Value2);
@@ -58,7 +57,7 @@ namespace Authen {
                 using (HttpWebResponse response = (HttpWebResponse)wrGETURL.GetResponse())
                 using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                 {
-                    string results = sr.ReadToEnd();
+                    sr.ReadToEnd();
                 }
             }
             catch (System.Exception err)
@@ -74,7 +73,7 @@ namespace Authen {
                 string link = "http://auth.example/logout.php";
                 string fields = "account=" + account + "&MTinform=" + MTinform;
                 client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                string result = client.UploadString(link, fields);
+                client.UploadString(link, fields);
             } catch (System.Exception e) {
                 MessageBox.Show(e.Message);
                 return false;
@@ -102,7 +101,6 @@ namespace Authen {
         }
         public static string returnString(string Input) {
             TimeZone localZone = TimeZone.CurrentTimeZone;
-            DateTime serverTime = localZone.ToLocalTime(DateTime.Now);
             DateTime gmtTime = localZone.ToUniversalTime(DateTime.Now);
             if (vAuthen) {
                 return gmtTime.AddHours(7).ToString("yyyy.MM.dd HH:mm");
@@ -112,7 +110,6 @@ namespace Authen {
         }
         private static string GetTime() {
             TimeZone localZone = TimeZone.CurrentTimeZone;
-            DateTime serverTime = localZone.ToLocalTime(DateTime.Now);
             DateTime gmtTime = localZone.ToUniversalTime(DateTime.Now);
             return gmtTime.ToString("yyyy-MM-dd HH:mm:ss");
         }
