@@ -125,11 +125,11 @@ namespace Authen {
             } catch {
                 return "Error";
             }
-            int summary = result.IndexOf("||");
-            if (summary < 0) {
+            int separator = result.IndexOf("||");
+            if (separator < 0) {
                 return result;
             }
-            return result.Substring(0, summary);
+            return result.Substring(0, separator);
         }
         static double ReturnDouble2() {
             return 4.5;
